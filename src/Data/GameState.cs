@@ -31,9 +31,9 @@ namespace SingleLine.Data
         }
 
         /// <summary>
-        /// Checks that every level of every stage is finished.
+        /// Checks that every stage of the game is recorded completed.
         /// </summary>
-        public bool IsExtendedModeAvailable => Stages.All(x => x.LevelStates.All(e => e.Completed));
+        public bool IsExtendedModeAvailable => Enumerable.Range(0, Levels.Stages.AllStages.Count).All(i => Stages.Any(x => x.Index == i && x.Completed));
 
         #region Functions
 

@@ -222,7 +222,7 @@ namespace SingleLine.Drawables
         /// <summary>
         /// Clearing the start first in extended mode lets the loop uncheck it too, so the next
         /// touch picks a new start. Otherwise the start stays checked and is put back as the only
-        /// entry.
+        /// entry, and the line goes on from it.
         /// </summary>
         internal void Reset()
         {
@@ -234,6 +234,7 @@ namespace SingleLine.Drawables
                     mazeTile.State = MazeTile.TileState.None;
             }
             _tileOrder.Clear();
+            _lastMazeTileSelected = _playerStartMazeTile;
             if (!_isExtendedMode)
                 _tileOrder.Add(_playerStartMazeTile);
         }
