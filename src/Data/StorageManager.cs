@@ -20,8 +20,8 @@ namespace SingleLine.Data
         }
 
         /// <summary>
-        /// A missing file or JSON that fails to parse yields a new GameState instead of an
-        /// exception.
+        /// A missing or empty file, a bare null, or JSON that fails to parse yields a new GameState
+        /// instead of an exception.
         /// </summary>
         public static GameState GetState()
         {
@@ -35,7 +35,7 @@ namespace SingleLine.Data
                     using (var reader = new StreamReader(stream))
                     {
                         var gameState = JsonConvert.DeserializeObject<GameState>(reader.ReadToEnd());
-                        return gameState;
+                        return gameState ?? new GameState();
                     }
                 }
                 catch (Exception)

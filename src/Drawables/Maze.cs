@@ -14,7 +14,7 @@ namespace SingleLine.Drawables
     /// Grid of tiles built from level codes; the player drags a path through Way tiles, and
     /// _tileOrder keeps that path in drawing order.
     /// </summary>
-    public class Maze : Sprite
+    public class Maze : Sprite, IDisposable
     {
         #region Fields
 
@@ -249,6 +249,11 @@ namespace SingleLine.Drawables
         public void Stop()
         {
             _isStarted = false;
+        }
+
+        public void Dispose()
+        {
+            _singleDotTexture.Dispose();
         }
 
         public override void Update(GameTime gameTime)

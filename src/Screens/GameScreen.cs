@@ -57,6 +57,7 @@ namespace SingleLine.Screens
         internal override void Destroy()
         {
             AdController.RewardedAdEarned -= AdController_RewardedAdEarned;
+            _maze.Dispose();
         }
         private void AdController_RewardedAdEarned(object sender, EventArgs e)
         {

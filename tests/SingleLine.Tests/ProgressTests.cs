@@ -47,6 +47,13 @@ namespace SingleLine.Tests
             var state = StorageManager.GetState();
             Assert.Equal(-1, state.GetLastStageLevelSucceeded(0));
             Assert.False(state.IsExtendedModeAvailable);
+
+            // A save cut off after truncation, or one holding a bare null.
+            foreach (var text in new[] { "", "null" })
+            {
+                File.WriteAllText(_fixture.StatePath, text);
+                Assert.Equal(-1, StorageManager.GetState().GetLastStageLevelSucceeded(0));
+            }
         }
     }
 }
