@@ -93,7 +93,7 @@ namespace SingleLine.Screens
             _spriteBatch.Begin(
                 SpriteSortMode.Deferred,
                 BlendState.AlphaBlend);
-            FontManager.DrawString(_spriteBatch, FontSize.Large, "Stages", new Vector2(0, 30), Color.DarkBlue, Alignment.Centered);
+            FontManager.DrawString(_spriteBatch, FontSize.Large, _title, new Vector2(0, 30), Color.DarkBlue, Alignment.Centered);
 
 
             foreach (var item in _menuItems)
