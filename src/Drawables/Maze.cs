@@ -92,7 +92,7 @@ namespace SingleLine.Drawables
             TileWidth = (SingleLineGame.ScreenWidth - (40)) / NumColumns;
             TileHeight = TileWidth;
             // Offset that centres the line in a tile: 208 / 2 - 16 / 2 + 2 = 98.
-            linePadding = (int)((TileWidth / 2) - (lineWidth / 2)) + 2;
+            linePadding = (TileWidth / 2) - (lineWidth / 2) + 2;
             // Replaces the field's initial 12 with 10% of the tile: 208 gives 20.
             blockPadding = (int)(TileWidth * 0.1);
             // Centres the grid: (1080 - 5 * 208) / 2 = 20.

@@ -36,7 +36,7 @@ namespace SingleLine.Screens
 
             // RESET and HINT sit below the grid, which Maze centres on the screen.
             var buttonTexture = game.Content.Load<Texture2D>("Controls/Button");
-            var buttonX = (int)Game.GraphicsDevice.Viewport.Width / 2 - buttonTexture.Width / 2;
+            var buttonX = Game.GraphicsDevice.Viewport.Width / 2 - buttonTexture.Width / 2;
             var resetButton = new Button(buttonTexture, new Vector2(buttonX, 760), "RESET", font);
             resetButton.Click += ResetButton_Click;
             _menuItems.Add(resetButton);

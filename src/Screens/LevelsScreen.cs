@@ -42,7 +42,7 @@ namespace SingleLine.Screens
             var isStageBought = await PurchaseManager.HasBeenPurchasedAny(InAppProducts.UnlockAll, InAppProducts.GetUnlockKey(_stage));
             var state = StorageManager.GetState();
             var lastLevelSucceeded = state.GetLastStageLevelSucceeded(_stage);
-            var buttonX = (int)Game.GraphicsDevice.Viewport.Width / 2 - _buttonTexture.Width / 2;
+            var buttonX = Game.GraphicsDevice.Viewport.Width / 2 - _buttonTexture.Width / 2;
 
             var menuItems = new List<ComponentBase> { _backButton };
             var levels = Stages.AllStages[_stage].Levels;

@@ -26,7 +26,7 @@ namespace SingleLine.Screens
             _menuItems.Add(backButton);
 
             var buttonTexture = game.Content.Load<Texture2D>("Controls/Button");
-            var buttonX = (int)Game.GraphicsDevice.Viewport.Width / 2 - buttonTexture.Width / 2;
+            var buttonX = Game.GraphicsDevice.Viewport.Width / 2 - buttonTexture.Width / 2;
             var itemY = backButton.Rectangle.Bottom + 50;
 
             // Extended mode is offered only once the game has been played through.

@@ -29,7 +29,7 @@ namespace SingleLine.Screens
 
             var buttonTexture = game.Content.Load<Texture2D>("Controls/Button");
             // Centres the button horizontally using the viewport width at construction time.
-            var buttonX = (int)Game.GraphicsDevice.Viewport.Width / 2 - buttonTexture.Width / 2;
+            var buttonX = Game.GraphicsDevice.Viewport.Width / 2 - buttonTexture.Width / 2;
 
             var state = StorageManager.GetState();
 

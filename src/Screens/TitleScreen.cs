@@ -18,7 +18,7 @@ namespace SingleLine.Screens
 
             var font = game.Content.Load<SpriteFont>("TitleFont");
             var buttonTexture = game.Content.Load<Texture2D>("Controls/Button");
-            var buttonX = (int)Game.GraphicsDevice.Viewport.Width / 2 - buttonTexture.Width / 2;
+            var buttonX = Game.GraphicsDevice.Viewport.Width / 2 - buttonTexture.Width / 2;
 
             var playButton = new Button(buttonTexture, new Vector2(buttonX, 400), "PLAY", font);
             playButton.Click += PlayButton_Click;
