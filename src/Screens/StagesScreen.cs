@@ -40,15 +40,14 @@ namespace SingleLine.Screens
 
             for (var i = 0; i < Stages.AllStages.Count; i++)
             {
-                var stageRewardsCount = 0;
-                stageRewardsCount = state.GetStageLevelsSucceeded(i);
+                var stageLevelsSucceeded = state.GetStageLevelsSucceeded(i);
                 // Rows stack below the back button: 50 top margin, arrow height, 50 gap, then one
                 // button height plus 50 per stage. With a 100-high arrow and 80-high button, stage
                 // 0 sits at y=200 and stage 1 at 330.
                 var stageY = 50 + backTexture.Height + 50 + i * (buttonTexture.Height + 50);
                 // The label shows solved levels over the stage's level count, read once when the
                 // screen is built, so it does not refresh while this screen stays open.
-                var item = new Button(buttonTexture, new Vector2(buttonX, stageY), $"STAGE {i + 1}        {stageRewardsCount} / {Stages.AllStages[i].Levels.Count}", _font);
+                var item = new Button(buttonTexture, new Vector2(buttonX, stageY), $"STAGE {i + 1}        {stageLevelsSucceeded} / {Stages.AllStages[i].Levels.Count}", _font);
                 item.Tag = i;
                 item.Click += StageButton_Click;
                 _menuItems.Add(item);
